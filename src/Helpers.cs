@@ -1231,6 +1231,7 @@ public class Helpers : MonoBehaviour
     }
 
     public static void MeshToFile(MeshFilter mf, string filename, string meshName) {
+        System.IO.File.WriteAllText(filename, MeshToString(mf, meshName));
     }
 
     public static float RadianAngleBetweenTwoPoints(Vector2 delta)

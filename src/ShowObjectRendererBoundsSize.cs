@@ -39,5 +39,6 @@ public class ShowObjectRendererBoundsSize : MonoBehaviour
 	
 	void Update () 
 	{	
+		ObjectRendererBoundsSize = GetSummaryBoundsOfAllObjectRenderers(transform).size;
 	}
 }

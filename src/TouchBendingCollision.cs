@@ -52,13 +52,13 @@ public class TouchBendingCollision : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs every 0.1 s, and a touch is followed in the same call by SetLeft, so bending always
+	/// Runs every 0.1 s; a touch is followed by SetLeft at the next check, so bending always
 	/// springs back after starting.
 	/// </summary>
 	void CheckForTouchBendingCollisions ()
 	{		
 		if (touched == false) SetTouched();
-		if (touched == true) SetLeft();
+		else SetLeft();
 	}
 	
 	void SetTouched ()

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CharacterDamage : MonoBehaviour
+{
+	public static bool CharacterDied;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class WeaponScript : MonoBehaviour
+{
+	/// <summary>
+	/// True while the player looks through the scope.
+	/// </summary>
+	public bool aimed;
+}
