@@ -60,7 +60,6 @@ static class Program
 		Print("ads initialised for type {0}; {1} shown, at {2:F2} s", AndroidAppodealClient.InitializedTypes, AndroidAppodealClient.Shown.Count, adTime);
 		Print("camera: field of view {0}, far plane {1}, height {2:F3}", Camera.main.fieldOfView, Camera.main.farClipPlane, global::Main.ct.localPosition.y);
 		Print("player at {0}, gravity {1}", global::Main.t.position, Physics.gravity);
-		Print("closest vegetation to base {0:F1} m", TerrainObject.TerrainBatches.BatchAdditionalObjects.SelectMany(l => l).Min(o => (o.position - global::Main.LocationBasePosition).magnitude));
 		int hidden = TerrainObject.TerrainBatches.BatchAdditionalObjects.SelectMany(l => l).Count(o => !o.gameObject.activeSelf);
 		Print("vegetation objects hidden near the base: {0} of {1}", hidden, TerrainObject.TerrainBatches.BatchAdditionalObjects.SelectMany(l => l).Count());
 		Print(Ring("terrain", TerrainObject.TerrainBatches));

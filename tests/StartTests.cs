@@ -47,7 +47,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void WalkingMovesTheTilesAheadAndGravityFollows()
+	public void WalkingMovesTheTilesAhead()
 	{
 		TerrainHit.SetTransformOnTerrain(Main.t, Main.LocationBasePosition);
 		Scene.Frames(0.5f);
@@ -63,8 +63,16 @@ public class StartTests
 		AssertRing(Grass.GrassBatches);
 		AssertRing(Creatures.CreaturesBatches);
 		Assert.False(left.Died);
+	}
+
+	[Fact]
+	public void GravityPullsTowardThePlanetCentreUnderThePlayer()
+	{
 		Assert.True((world.GravityAtStart - new Vector3(0f, 0f, -9.81f)).magnitude < 1e-3f);
-		Assert.True((Physics.gravity + Main.ct.position.normalized * 9.81f).magnitude < 1e-3f);
+		Vector3 p = new Vector3(0f, 0.15f, 1f).normalized;
+		TerrainHit.SetTransformOnTerrain(Main.t, p);
+		Host.Step(Scene.FrameTime);
+		Assert.True((Physics.gravity + p * 9.81f).magnitude < 1e-3f);
 	}
 
 	[Fact]

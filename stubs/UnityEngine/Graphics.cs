@@ -12,7 +12,7 @@ namespace UnityEngine
 	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public enum LightType { Spot, Directional, Point }
 	public enum LightShadows { None, Hard, Soft }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGBA32 = 4 }
 
 	public struct CombineInstance
 	{
@@ -118,7 +118,6 @@ namespace UnityEngine
 		public void SetFloat(string key, float f) { values[key] = f; }
 		public float GetFloat(string key) { return Get<float>(key); }
 		public void SetVector(string key, Vector4 v) { values[key] = v; }
-		public Vector4 GetVector(string key) { return Get<Vector4>(key); }
 		public void SetMatrix(string key, Matrix4x4 m) { values[key] = m; }
 		public Matrix4x4 GetMatrix(string key) { return Get<Matrix4x4>(key); }
 	}
