@@ -156,10 +156,7 @@ namespace UnityEngine
 			{
 				MeshFilter mf = GetComponent<MeshFilter>();
 				Bounds local = mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : new Bounds();
-				Bounds b = new Bounds(transform.TransformPoint(local.center), Vector3.zero);
-				for (int i = 0; i < 8; i++)
-					b.Encapsulate(transform.TransformPoint(local.center + Vector3.Scale(local.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
-				return b;
+				return Collider.WorldBounds(transform, local.center, local.size);
 			}
 		}
 	}

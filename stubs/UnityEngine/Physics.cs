@@ -22,12 +22,12 @@ namespace UnityEngine
 	{
 		public bool isTrigger;
 
-		// World bounds of the collider's local box, corners carried through the transform.
-		protected Bounds WorldBounds(Vector3 center, Vector3 size)
+		// World bounds of a local box, its corners carried through the transform.
+		internal static Bounds WorldBounds(Transform t, Vector3 center, Vector3 size)
 		{
-			Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+			Bounds b = new Bounds(t.TransformPoint(center), Vector3.zero);
 			for (int i = 0; i < 8; i++)
-				b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
+				b.Encapsulate(t.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1))));
 			return b;
 		}
 
@@ -45,7 +45,7 @@ namespace UnityEngine
 	{
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
-		public override Bounds bounds { get { return WorldBounds(center, size); } }
+		public override Bounds bounds { get { return WorldBounds(transform, center, size); } }
 	}
 
 	public class CapsuleCollider : Collider
@@ -63,7 +63,7 @@ namespace UnityEngine
 				if (direction == 0) size.x = Math.Max(height, radius * 2f);
 				else if (direction == 1) size.y = Math.Max(height, radius * 2f);
 				else size.z = Math.Max(height, radius * 2f);
-				return WorldBounds(center, size);
+				return WorldBounds(transform, center, size);
 			}
 		}
 	}
