@@ -114,7 +114,7 @@ static class Program
 			Print("shot the {0}: damage {1}, died {2}, creatures killed {3}", prey.CreatureType, prey.currentDamage, prey.Died, global::Main.CreaturesKilled);
 		}
 		Scene.Frames(0.5f);
-		Print("{0}, animator Die {1}", State(prey), prey.GetComponentsInChildren<Animator>()[0].GetFloat("Die"));
+		Print("the dead {0}: animator Die {1}, Action left at {2}", prey.CreatureType, prey.GetComponentsInChildren<Animator>()[0].GetFloat("Die"), prey.GetComponentsInChildren<Animator>()[0].GetFloat("Action"));
 		Transform stone = TerrainObject.TerrainBatches.BatchAdditionalObjects.SelectMany(l => l).First(o => o.gameObject.layer == Layers.StoneLayerMask && o.gameObject.activeInHierarchy);
 		Scene.StandNear(stone.position, 6f);
 		Scene.Fire(stone.GetComponent<Collider>().bounds.center);
