@@ -95,11 +95,6 @@ public static class Scene
 		Host.AddResource(path, new AudioClip { name = path.Substring(path.LastIndexOf('/') + 1) });
 	}
 
-	static void Prefab(string path, GameObject g)
-	{
-		Host.AddResource(path, g);
-	}
-
 	/// <summary>
 	/// Builds the scene objects and assets and returns the player, with its camera, weapon
 	/// camera and weapon; the caller adds Main to it.
@@ -161,17 +156,17 @@ public static class Scene
 		Host.AddResource("Materials/Interface/FadeScreen", NewMaterial("FadeScreen"));
 		Host.AddResource("Materials/Interface/SniperScope", NewMaterial("SniperScope"));
 
-		Prefab("Prefabs/Birds", Node("Birds", null));
+		Host.AddResource("Prefabs/Birds", Node("Birds", null));
 		foreach (string impact in new[] { "Stone", "Dirt", "Wood", "Metal" })
-			Prefab("Prefabs/Impacts/" + impact, Node(impact + "Impact", null));
-		Prefab("Prefabs/Fire/SmallFire", Node("SmallFire", null));
-		Prefab("Prefabs/Fire/VerySmallFire", Node("VerySmallFire", null));
+			Host.AddResource("Prefabs/Impacts/" + impact, Node(impact + "Impact", null));
+		Host.AddResource("Prefabs/Fire/SmallFire", Node("SmallFire", null));
+		Host.AddResource("Prefabs/Fire/VerySmallFire", Node("VerySmallFire", null));
 		GameObject bullet = Node("Bullet", null, Layers.BulletLayerMask);
 		bullet.AddComponent<Bullet>();
-		Prefab("Prefabs/Bullet", bullet);
+		Host.AddResource("Prefabs/Bullet", bullet);
 		GameObject explosion = Node("Explosion", null);
 		explosion.AddComponent<Explosion>().ExplosionSound = new AudioClip { name = "Explosion" };
-		Prefab("Prefabs/Explosion", explosion);
+		Host.AddResource("Prefabs/Explosion", explosion);
 		return player;
 	}
 

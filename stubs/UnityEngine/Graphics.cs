@@ -217,7 +217,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				return GameObject.all.Where(g => g.inScene && g.activeInHierarchy && g.tag == "MainCamera")
+				return GameObject.all.Where(g => g.activeInScene && g.tag == "MainCamera")
 					.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 			}
 		}

@@ -84,7 +84,7 @@ namespace UnityEngine
 
 		static Collider[] Colliders(int layerMask)
 		{
-			return GameObject.all.Where(g => g.inScene && g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
+			return GameObject.all.Where(g => g.activeInScene && (layerMask & (1 << g.layer)) != 0)
 				.SelectMany(g => g.components.OfType<Collider>()).ToArray();
 		}
 
