@@ -40,8 +40,8 @@ public class Bushes : MonoBehaviour {
 
 	public static Transform InstantiateBush(Transform p)
 	{
-		// Cycles through bush types in order, wrapping to the first after the last.
-		Transform bush=((Instantiate(BushMesh[BushesTypesLastNumber]) as GameObject).transform);
+		// Cycles through bush types in the random order, wrapping to the first after the last.
+		Transform bush=((Instantiate(BushMesh[BushesTypesRandomList[BushesTypesLastNumber]]) as GameObject).transform);
 		bush.position=p.position;
 		bush.eulerAngles=p.eulerAngles;
 		bush.parent=p;

@@ -10,7 +10,7 @@ public class Stones : MonoBehaviour
 	public static Transform StonesTransform;
 		
 	/// <summary>
-	/// Every child of the scene object "Stones" becomes a template; they are used in child order.
+	/// Every child of the scene object "Stones" becomes a template; they are used in a random order.
 	/// </summary>
 	public static void LoadStonesData ()
 	{
@@ -25,9 +25,8 @@ public class Stones : MonoBehaviour
 	
 	public static Transform InstantiateStone(Transform p)
 	{
-		// Cycles through the templates in order; the random list supplies only the wrap count, so
-		// it must be as long as StonesPrefabs.
-		GameObject go = Instantiate(StonesPrefabs[StonesVersionsLastNumber]) as GameObject;
+		// Cycles through the templates in the random list's order, wrapping at its end.
+		GameObject go = Instantiate(StonesPrefabs[StonesVersionsRandomList[StonesVersionsLastNumber]]) as GameObject;
 		Transform t = go.transform;
 		t.position = p.position;
 		t.eulerAngles = p.eulerAngles;

@@ -19,7 +19,7 @@ public class Trees : MonoBehaviour
 	public static GameObject Tree6Prefab;
 		
 	/// <summary>
-	/// Random list length must equal Tree.Count since it sets the wrap point of the cycle.
+	/// The random list sets the order of the tree types and the wrap point of the cycle.
 	/// </summary>
 	public static void LoadTreesData()
 	{
@@ -67,14 +67,14 @@ public class Trees : MonoBehaviour
 	
 	public static Transform InstantiateTree(Transform p)
 	{
-		// Trees are taken in fixed list order, not random order.
-		GameObject go = Instantiate(Tree[TreesTypesLastNumber]) as GameObject;
+		// Trees are taken in the random order of TreesTypesRandomList.
+		GameObject go = Instantiate(Tree[TreesTypesRandomList[TreesTypesLastNumber]]) as GameObject;
 		Transform t = go.transform;
 		t.position = p.position;
 		t.eulerAngles = p.eulerAngles;
 		t.parent = p;
 		
-		// Birds attach only to copies of the first template, until the batch limit is reached.
+		// Birds attach only to copies of the first template in that order, up to the batch limit.
 		if(TreesTypesLastNumber == 0 && Birds.BirdsInstantiatedCount < Birds.BirdsBatchesCount)
 		{
 			Birds.InstantiateBirdsBatch(t);

@@ -25,9 +25,8 @@ public class Trunks : MonoBehaviour
 	
 	public static Transform InstantiateTrunk(Transform p)
 	{
-		// Cycles through templates in order; the random list length matches the template count and
-		// sets the wrap.
-		GameObject go = Instantiate(TrunksPrefabs[TrunksVersionsLastNumber]) as GameObject;
+		// Cycles through templates in the random list's order, wrapping at its end.
+		GameObject go = Instantiate(TrunksPrefabs[TrunksVersionsRandomList[TrunksVersionsLastNumber]]) as GameObject;
 		Transform t = go.transform;
 		t.position = p.position;
 		t.eulerAngles = p.eulerAngles;
