@@ -18,14 +18,14 @@ public class BatchesHelpers : MonoBehaviour
 		for(int i=0;i<moveAmountX;i++)
 		{
 			Vector3 forwardTerrain=pos.normalized;
-			Vector3 rightTerrain=Vector3.Cross ( Vector3.right, forwardTerrain);
+			Vector3 rightTerrain=Vector3.Cross ( Vector3.right, forwardTerrain).normalized;
 			Vector3 right=Vector3.Cross (rightTerrain, forwardTerrain);
 			pos+=directionX*BatchWidth*right;
 		}
 		for(int i=0;i<moveAmountZ;i++)
 		{
 			Vector3 forwardTerrain=pos.normalized;
-			Vector3 rightTerrain=Vector3.Cross ( Vector3.right, forwardTerrain);
+			Vector3 rightTerrain=Vector3.Cross ( Vector3.right, forwardTerrain).normalized;
 			pos+=directionZ*BatchWidth*rightTerrain;
 		}
 		return pos;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -1129,9 +1130,13 @@ public class Helpers : MonoBehaviour
                     List<Transform> GroupReturn = Helpers.BatchObjectParts(tbn, osg, parentTransform, m, 65535);
                     ToReturn.AddRange(GroupReturn);
 
-                    // Removing from the highest index down keeps the lower stored indices valid.
+                    // Removing from the highest index down keeps the lower stored indices valid;
+                    // i steps back for each removed index below it, so no object is skipped.
                     for (int j=osm.Count-1; j>=0; j--)
+                    {
                         ObjectsToBatches.RemoveAt(osm[j]);
+                        if (osm[j]<i) i--;
+                    }
                 }
             }
         }
@@ -1200,19 +1205,19 @@ public class Helpers : MonoBehaviour
 
         sb.Append("g ").Append(meshName).Append("\n");
         foreach(Vector3 v in mesh.vertices) {
-            // X is negated for OBJ's right-handed frame; the face order below is reversed to keep
-            // the winding the same.
-            sb.Append(string.Format("v {0} {1} {2}\n",-v.x,v.y,v.z));
+            // X is negated for OBJ's right-handed frame, in positions and normals alike; the face
+            // order below is reversed to keep the winding the same.
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}\n",-v.x,v.y,v.z));
         }
         sb.Append("\n");
 
         foreach(Vector3 v in mesh.normals) {
-            sb.Append(string.Format("vn {0} {1} {2}\n",v.x,v.y,v.z));
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "vn {0} {1} {2}\n",-v.x,v.y,v.z));
         }
         sb.Append("\n");
 
         foreach(Vector3 v in mesh.uv) {
-            sb.Append(string.Format("vt {0} {1}\n",v.x,v.y));
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "vt {0} {1}\n",v.x,v.y));
         }
 
         for (int material=0; material < mesh.subMeshCount; material ++) {

@@ -168,11 +168,11 @@ public class TextureHelpers : MonoBehaviour
 	public static Color32[] BlurColors(Color32[] c, int w, int blurSize, bool BlurOnlyAlpha)
 	{
 		Color32[] blurPixels = new Color32[c.Length];
-	    // Loop through the pixels horizontally
-	    for(int x = 0; x < w; x++)
+	    // Loop through the blocks horizontally
+	    for(int x = 0; x < w; x += blurSize)
 	    {
-	       // Loop through the pixels vertically
-	       for(int y = 0; y < w; y++)
+	       // Loop through the blocks vertically
+	       for(int y = 0; y < w; y += blurSize)
 	       {      
 	          // Start accumulating samples
 	          Vector4 bcolor = new Vector4(0, 0, 0, 0);

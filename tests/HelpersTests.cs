@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -123,8 +124,13 @@ public class HelpersTests
 		Assert.Single(grouped);
 		Assert.Equal(16, grouped[0].GetComponent<MeshFilter>().sharedMesh.vertexCount);
 		Assert.Equal(2, scattered.Count);
+		// The second object's group takes the first, so the list shifts under the loop; the fourth
+		// still groups its two neighbours.
+		List<Transform> shifted = new[] { 200f, 201.5f, 203f, 250f, 248.5f, 251.5f }.Select(x => Cube(new Vector3(x, 0f, 0f)).transform).ToList();
+		Assert.Equal(2, Helpers.BatchObjectsGrouped("Group", shifted, parent, material, 2f).Count);
+		Assert.Equal(2, shifted.Count);
 		Object.DestroyImmediate(parent.gameObject);
-		scattered.ForEach(t => Object.DestroyImmediate(t.gameObject));
+		scattered.Concat(shifted).ToList().ForEach(t => Object.DestroyImmediate(t.gameObject));
 	}
 
 	[Fact]
@@ -133,7 +139,11 @@ public class HelpersTests
 		GameObject g = Cube(Vector3.zero);
 		MeshFilter mf = g.GetComponent<MeshFilter>();
 		string path = Path.Combine(Path.GetTempPath(), "cube.obj");
+		// A locale with a decimal comma must not reach the file.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("") { NumberFormat = { NumberDecimalSeparator = "," } };
 		Helpers.MeshToFile(mf, path, "Cube");
+		CultureInfo.CurrentCulture = culture;
 		string[] lines = File.ReadAllLines(path);
 		Assert.Equal("g Cube", lines[0]);
 		Assert.Equal(8, lines.Count(l => l.StartsWith("v ")));
@@ -142,6 +152,8 @@ public class HelpersTests
 		Assert.Contains("usemtl Stone", lines);
 		Vector3 v = mf.sharedMesh.vertices[1];
 		Assert.Equal(string.Format("v {0} {1} {2}", -v.x, v.y, v.z), lines[2]);
+		Vector3 n = mf.sharedMesh.normals[1];
+		Assert.Equal(string.Format(CultureInfo.InvariantCulture, "vn {0} {1} {2}", -n.x, n.y, n.z), lines[11]);
 		int[] t = mf.sharedMesh.triangles;
 		Assert.Equal(string.Format("f {0}/{0}/{0} {1}/{1}/{1} {2}/{2}/{2}", t[2] + 1, t[1] + 1, t[0] + 1), lines.First(l => l.StartsWith("f ")));
 		Assert.Equal(12, lines.Count(l => l.StartsWith("f ")));

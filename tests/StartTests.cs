@@ -63,6 +63,9 @@ public class StartTests
 		AssertRing(Grass.GrassBatches);
 		AssertRing(Creatures.CreaturesBatches);
 		Assert.False(left.Died);
+		Vector3 off = new Vector3(0.6f, 0f, 0.8f) * Settings.worldRadius;
+		Assert.Equal(75f, (BatchesHelpers.GetBatchPosition(off, 75f, 1, 0) - off).magnitude, 2);
+		Assert.Equal(75f, (BatchesHelpers.GetBatchPosition(off, 75f, 0, -1) - off).magnitude, 2);
 	}
 
 	[Fact]

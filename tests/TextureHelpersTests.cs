@@ -54,6 +54,11 @@ public class TextureHelpersTests
 		Assert.Equal(new Color32(50, 25, 10, 255), At(blurred, 1, 1));
 		Assert.Equal(new Color32(0, 0, 0, 255), At(blurred, 3, 3));
 		Assert.Equal(new Color32(0, 0, 0, 20), At(TextureHelpers.Blur(t, 2, true), 1, 0));
+		// The whole 2 x 2 block gets its average, not just the pixels whose window reaches it.
+		pixels[1 * 4 + 1] = new Color32();
+		pixels[0] = new Color32(200, 100, 40, 80);
+		t.SetPixels32(pixels);
+		Assert.Equal(new Color32(50, 25, 10, 255), At(TextureHelpers.Blur(t, 2, false), 1, 1));
 	}
 
 	[Fact]
