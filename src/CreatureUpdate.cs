@@ -278,7 +278,7 @@ public class CreatureUpdate : MonoBehaviour
 		{
 			// The capsule is refitted from the limbs only every 0.5 s, which keeps this work off
 			// most physics steps.
-			CreatureHelpers.UpdateCreatureCapsule(CreatureTransform, c, Head, RLeg1, LLeg1, RArm1, LLeg1 == null ? LArm1 : LArm1); 
+			CreatureHelpers.UpdateCreatureCapsule(CreatureTransform, c, Head, RLeg1, LLeg1, RArm1, LArm1); 
 		}
 		
 		// плавно меняем текущую скорость к следующей скорости
@@ -501,7 +501,7 @@ public class CreatureUpdate : MonoBehaviour
 			{
 				// The animator's Die parameter is the current animator state, read so that Die is
 				// written only once.
-				bool IsCreatureDying = CreatureAnimator[Each].GetFloat("Die") == 1.0f;
+				bool DieAlreadySet = CreatureAnimator[Each].GetFloat("Die") == 1.0f;
 				
 				// не умирает
 				if (!CreatureIsDying) 
@@ -511,9 +511,9 @@ public class CreatureUpdate : MonoBehaviour
 					{
 						CreatureAnimator[Each].SetFloat("Action", (float)CreatureState);
 					}
-					// IsCreatureDying comes from the animator, not from CreatureState. This keeps
+					// DieAlreadySet comes from the animator, not from CreatureState. This keeps
 					// Die at 1 if the animator already has it set.
-					if (IsCreatureDying) 
+					if (DieAlreadySet) 
 					{
 						CreatureAnimator[Each].SetFloat("Die", 1.0f);
 					}
@@ -521,7 +521,7 @@ public class CreatureUpdate : MonoBehaviour
 				// умирает
 				else 
 				{
-					if (!IsCreatureDying) 
+					if (!DieAlreadySet) 
 					{
 						CreatureAnimator[Each].SetFloat("Die", 1.0f);
 					}
