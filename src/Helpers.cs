@@ -90,8 +90,8 @@ public class Helpers : MonoBehaviour
                 vertices[vert] = new Vector3(radius * Mathf.Cos(angle), l * heightStep, radius * Mathf.Sin(angle));
                 // U runs 0 to 1 over the first half of the ring and back down over the second
                 // half, so the texture is mirrored instead of needing a seam vertex.
-                float ttt = (float)n / (float)(radialSegments - 1);
-                if (ttt < 0.5f)
+                float ringFraction = (float)n / (radialSegments - 1);
+                if (ringFraction < 0.5f)
                 {
                     uvs[vert] = new Vector2(n * uStep * 2f, l * vStep);
                 }
@@ -150,7 +150,6 @@ public class Helpers : MonoBehaviour
 
     /// <summary>
     /// Turns p by -Angle.x about X, then by Angle.z about the vertical axis; Angle.y is ignored.
-    /// The names sx/sz/cx/cz do not match the sin/cos they hold.
     /// </summary>
     public static Vector3 GetPositionAroundZeroPoint(Vector3 p, Vector3 Angle)
     {
@@ -159,14 +158,14 @@ public class Helpers : MonoBehaviour
         float ax = -Angle.x;
         float az = Angle.z;
 
-        float sx = Mathf.Cos(ax);
-        float sz = Mathf.Sin(ax);
-        float cx = Mathf.Cos(az);
-        float cz = Mathf.Sin(az);
+        float cosX = Mathf.Cos(ax);
+        float sinX = Mathf.Sin(ax);
+        float cosZ = Mathf.Cos(az);
+        float sinZ = Mathf.Sin(az);
 
-        ToReturn.x = cx * p.x + cz * sz * p.y - cz * sx * p.z;
-        ToReturn.y = sx * p.y + sz * p.z;
-        ToReturn.z = cz * p.x + cx * -sz * p.y + cx * sx * p.z;
+        ToReturn.x = cosZ * p.x + sinZ * sinX * p.y - sinZ * cosX * p.z;
+        ToReturn.y = cosX * p.y + sinX * p.z;
+        ToReturn.z = sinZ * p.x + cosZ * -sinX * p.y + cosZ * cosX * p.z;
 
         return ToReturn;
     }
@@ -315,7 +314,7 @@ public class Helpers : MonoBehaviour
         if (Helpers.TimerUpdated(ref NearTime, NearTimePeriod))
         {
 
-            Near = ((t.position - t1.position).sqrMagnitude < DistanceSqr) ? true : false;
+            Near = (t.position - t1.position).sqrMagnitude < DistanceSqr;
 
             if (Helpers.LastNotEqualCurrent<bool>(ref LastNear, Near))
             {
@@ -846,7 +845,7 @@ public class Helpers : MonoBehaviour
             ToReturn += v[i];
         }
         // An empty array divides by zero and gives NaN.
-        ToReturn /= (float)v.Length;
+        ToReturn /= v.Length;
         return ToReturn;
     }
 
@@ -1490,14 +1489,14 @@ public class Helpers : MonoBehaviour
         int[] tr = new int[n_xs_hws * n_zs_wws * 6];
         
         //Points
-        float fXSegmentsCount = (float)n_xs_hws;
-        float fZSegmentsCount = (float)n_zs_wws;
+        float fXSegmentsCount = n_xs_hws;
+        float fZSegmentsCount = n_zs_wws;
         
         float s_s = width / fXSegmentsCount;
         float s_h = length / fZSegmentsCount;
         
-        float hwSize = ((float)width) * 0.5f;
-        float hhSize = ((float)length) * 0.5f;
+        float hwSize = width * 0.5f;
+        float hhSize = length * 0.5f;
         
         Vector3 Center = new Vector3 ((-hwSize), 0f, (-hhSize));
         
@@ -1589,7 +1588,7 @@ public class Helpers : MonoBehaviour
 
     public static float GetResolutionAspect()
     {
-        return ((float)(Screen.width)) / ((float)(Screen.height));
+        return (float)Screen.width / Screen.height;
     }
 
     public static float sgnExtended(float a)
