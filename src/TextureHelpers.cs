@@ -10,18 +10,16 @@ public class TextureHelpers : MonoBehaviour
 	public static Color32[] ScaleColors(Color32[] c, int width, int height, int newWidth, int newHeight)
 	{
 		Color32[] scaled = new Color32[newWidth * newHeight];
-		int scaleCoeff;
-	    float XRation = ((float)width) / newWidth;
-    	float YRatio = ((float)height) / newHeight; 
-    	scaleCoeff = width;
+	    float XRatio = (float)width / newWidth;
+    	float YRatio = (float)height / newHeight; 
 		 for (int i = 0; i < newHeight; i++)
 	    {
 	        // Start index of the source row sampled for output row i.
-	        int yFloor = Mathf.FloorToInt(YRatio * i) * scaleCoeff;
+	        int yFloor = Mathf.FloorToInt(YRatio * i) * width;
 	        int yFloorNew = i * newWidth;
 	        for (int j = 0; j < newWidth; j++)
 	        {
-	            scaled[yFloorNew + j] = c[Mathf.FloorToInt(yFloor + XRation * j)];
+	            scaled[yFloorNew + j] = c[Mathf.FloorToInt(yFloor + XRatio * j)];
 	        }
 	    }
 	    return scaled;
@@ -40,8 +38,7 @@ public class TextureHelpers : MonoBehaviour
 	
 	public static void SaveTextureToFile(Texture2D texture, string fileName)
 	{
-		byte[] bytes;
-		bytes = texture.EncodeToPNG();
+		byte[] bytes = texture.EncodeToPNG();
 
 		// Written under the project's data folder and overwrites any file of the same name.
 		FileStream fs = File.Open(Application.dataPath + "/" + fileName, FileMode.Create);
@@ -178,12 +175,12 @@ public class TextureHelpers : MonoBehaviour
 	          Vector4 bcolor = new Vector4(0, 0, 0, 0);
 	          // Counts samples actually taken, so clipped edge cells average over fewer pixels.
 	          int hits = 0;
-	          int xStart = x + blurSize;          
-	          int yStart = y + blurSize;          
+	          int xEnd = x + blurSize;          
+	          int yEnd = y + blurSize;          
 	          
-	          for(int xx = x; xx < xStart && xx < w; xx++)
+	          for(int xx = x; xx < xEnd && xx < w; xx++)
 	          {
-	             for(int yy = y; yy < yStart && yy < w; yy++) 
+	             for(int yy = y; yy < yEnd && yy < w; yy++) 
 	             {
 	                Color32 sample = c[yy * w + xx];
 	                if (BlurOnlyAlpha == false)
@@ -199,17 +196,16 @@ public class TextureHelpers : MonoBehaviour
 	          }
 	          
 	          // Average the color
-	          float HitsF = (float)hits;
 	          if (BlurOnlyAlpha == false)
 	          {
-		          bcolor.x /= HitsF;
-		          bcolor.y /= HitsF;
-		          bcolor.z /= HitsF;
-		       } else bcolor.w /= HitsF;
+		          bcolor.x /= hits;
+		          bcolor.y /= hits;
+		          bcolor.z /= hits;
+		       } else bcolor.w /= hits;
 		          
-		       	for(int xx = x; xx < xStart && xx < w; xx++)
+		       	for(int xx = x; xx < xEnd && xx < w; xx++)
 		        {
-		            for(int yy = y; yy < yStart && yy < w; yy++) 
+		            for(int yy = y; yy < yEnd && yy < w; yy++) 
 		            {  
 		            	// Colour mode makes alpha opaque; alpha mode makes RGB black.
 		            	blurPixels[yy * w + xx] = BlurOnlyAlpha == false 
