@@ -21,7 +21,7 @@ public class Grass : MonoBehaviour {
 		Transform BranchLeaf = lodZero.FindChild("BranchLeaf");
 		// BranchLeaf is optional in the model. BranchBase is required and throws if it is missing.
 		if(BranchLeaf != null) {
-			GrassMaterials.Add(lodZero.FindChild("BranchLeaf").renderer.sharedMaterial);
+			GrassMaterials.Add(BranchLeaf.renderer.sharedMaterial);
 		}
 		for(int i = 0; i < GrassMaterials.Count; ++i) {
 			GrassMaterials[i].SetFloat("WindForce",GrassWindForce);
@@ -48,8 +48,7 @@ public class Grass : MonoBehaviour {
 		for(int y = 0; y < GrassBatches.BatchesRowCount; ++y) {
 			for(int x = 0; x < GrassBatches.BatchesRowCount; ++x) {
 				if(GrassBatches.IsPositionNumberInsideBatchCircle(x, y)){
-					Transform batchParent = null;
-					batchParent = new GameObject("GrassBatch").transform;
+					Transform batchParent = new GameObject("GrassBatch").transform;
 					for(int i = 0; i < GrassBatches.BatchObjectsRowCount; ++i) {
 						for(int j = 0; j < GrassBatches.BatchObjectsRowCount; ++j) {
 							Transform t = (Instantiate(GrassModel) as GameObject).transform;

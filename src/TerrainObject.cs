@@ -88,8 +88,7 @@ public class TerrainObject : MonoBehaviour
 				{
 					tmpAdditionalObjects.Add(new List<Transform>());	
 					//Batch Parent
-					Transform BatchTransformMain = null;
-					BatchTransformMain = new GameObject("TerrainBatch").transform;
+					Transform BatchTransformMain = new GameObject("TerrainBatch").transform;
 					
 					for(int yy = 0; yy < TerrainBatches.BatchObjectsRowCount; yy++)
 					{				
@@ -103,14 +102,14 @@ public class TerrainObject : MonoBehaviour
 							bool IsTree = TreesPositions.Contains(CurrentObjectNumSummary);
 							bool IsBush = BushesPositions.Contains(CurrentObjectNumSummary);
 							bool IsStone = StonesPositions.Contains(CurrentObjectNumSummary);
-							bool IsTruck = TrunksPositions.Contains(CurrentObjectNumSummary);
+							bool IsTrunk = TrunksPositions.Contains(CurrentObjectNumSummary);
 
-							Vector3 ObjectPostionOffset = new Vector3(xx * TerrainBatches.BatchObjectWidth, 0.0f, yy * TerrainBatches.BatchObjectWidth) - TerrainBatches.ObjectsOffset;
+							Vector3 ObjectPositionOffset = new Vector3(xx * TerrainBatches.BatchObjectWidth, 0.0f, yy * TerrainBatches.BatchObjectWidth) - TerrainBatches.ObjectsOffset;
 							// An offset is stored for every slot, filled or empty, in the same
 							// order for every batch.
-							tmpObjectsOffsets.Add(ObjectPostionOffset);
+							tmpObjectsOffsets.Add(ObjectPositionOffset);
 							
-							bool AddObject = (IsTree == true || IsBush == true || IsStone == true || IsTruck == true);
+							bool AddObject = (IsTree == true || IsBush == true || IsStone == true || IsTrunk == true);
 
 							Transform t = null;
 							
@@ -124,9 +123,9 @@ public class TerrainObject : MonoBehaviour
 								else
 								if (IsBush == true) t = Bushes.InstantiateBush(BatchTransformMain);
 								else
-								if (IsTruck == true) t = Trunks.InstantiateTrunk(BatchTransformMain);
+								if (IsTrunk == true) t = Trunks.InstantiateTrunk(BatchTransformMain);
 								
-								t.position += ObjectPostionOffset;
+								t.position += ObjectPositionOffset;
 
 								if (TerrainBatches.OffsetBatchesObjects == true)
 								{
