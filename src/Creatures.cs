@@ -76,9 +76,9 @@ public class Creatures : MonoBehaviour {
 
 	/// <summary>
 	/// Walks a fixed bone path and throws NullReferenceException if the prefab hierarchy is
-	/// renamed. Despite the name, it only attaches an audio source to the chest bone.
+	/// renamed. It attaches an audio source to the chest bone.
 	/// </summary>
-	public static void AddCollidersToBison (Transform t ) {
+	public static void AddAudioSourceToBison (Transform t ) {
 		Transform myT1 = t.FindChild("Scene_Root01");
 		Transform myT2 = myT1.FindChild("Scene_Root0");
 		Transform myT3 = myT2.FindChild("Scene_Root");
@@ -99,7 +99,7 @@ public class Creatures : MonoBehaviour {
 		CreatureHelpers.AddAudioSourceToCreature(myT17);
 	}
 
-	public static void AddCollidersToWolf (Transform t ) {
+	public static void AddAudioSourceToWolf (Transform t ) {
 		Transform myT1 = t.FindChild("STANDARD_WOLF_");
 		Transform myT2 = myT1.FindChild("STANDARD_WOLF_ Spine");
 		Transform myT3 = myT2.FindChild("STANDARD_WOLF_ Spine1");
@@ -111,7 +111,7 @@ public class Creatures : MonoBehaviour {
 		CreatureHelpers.AddAudioSourceToCreature(myT7);
 	}
 
-	public static void AddCollidersToBear (Transform t ) {
+	public static void AddAudioSourceToBear (Transform t ) {
 		Transform myT1 = t.FindChild("BEAR_");
 		Transform myT2 = myT1.FindChild("BEAR_ Pelvis");
 		Transform myT3 = myT2.FindChild("BEAR_ Spine");
@@ -123,7 +123,7 @@ public class Creatures : MonoBehaviour {
 		CreatureHelpers.AddAudioSourceToCreature(myT7);
 	}
 
-	public static void AddCollidersToBoar (Transform t ) {
+	public static void AddAudioSourceToBoar (Transform t ) {
 		Transform myT1 = t.FindChild("BOAR_");
 		Transform myT2 = myT1.FindChild("BOAR_ Pelvis");
 		Transform myT3 = myT2.FindChild("BOAR_ Spine");
@@ -141,9 +141,8 @@ public class Creatures : MonoBehaviour {
 	/// index by seven.
 	/// </summary>
 	public static void InstantiateCreaturesSounds () {
-		// 7 equals CreatureTypes.Count. The list must be sized before the indexed assignments
-		// below.
-		for(int i = 0; i < 7; i++) {
+		// The list must be sized before the indexed assignments below.
+		for(int i = 0; i < (int)CreatureTypes.Count; i++) {
 			CreatureSoundsCount.Add(0);
 		}
 		CreatureSoundsCount[(int)CreatureTypes.Bear] = 1;
@@ -153,7 +152,7 @@ public class Creatures : MonoBehaviour {
 		CreatureSoundsCount[(int)CreatureTypes.Bison] = 4;
 		CreatureSoundsCount[(int)CreatureTypes.Rabbit] = 0;
 		CreatureSoundsCount[(int)CreatureTypes.Stag] = 0;
-		for(int i = 0; i < 7; i++) {
+		for(int i = 0; i < (int)CreatureTypes.Count; i++) {
 			LoadCreatureSounds((CreatureTypes)i);
 		}
 	}
@@ -206,10 +205,10 @@ public class Creatures : MonoBehaviour {
 							
 							// These numbers are CreatureMesh indices, so 1 is Wolf, 2 Bison, 3
 							// Bear and 4 Boar. FallowDeer, Rabbit and Stag get no audio source.
-							if(num == 1) AddCollidersToWolf(creatureSceneT);
-							else if(num == 2) AddCollidersToBison(creatureSceneT);
-							else if(num == 3) AddCollidersToBear(creatureSceneT);
-							else if(num == 4) AddCollidersToBoar(creatureSceneT);
+							if(num == 1) AddAudioSourceToWolf(creatureSceneT);
+							else if(num == 2) AddAudioSourceToBison(creatureSceneT);
+							else if(num == 3) AddAudioSourceToBear(creatureSceneT);
+							else if(num == 4) AddAudioSourceToBoar(creatureSceneT);
 
 							// Rotating the offset keeps it tangent to the surface when the prefab
 							// is tilted on the sphere.
