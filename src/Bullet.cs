@@ -43,7 +43,7 @@ public class Bullet : MonoBehaviour {
 		t=transform;
 		RaycastHit BulletHit;
 		// A sphere cast of radius 0.5 makes small targets easier to hit than a thin ray.
-		if (Physics.SphereCast (t.position, BulletRaycastRadius, t.forward, out BulletHit, distance, (int)Main.BulletsAndProjectilesRaycastLayers))//shoot the ray straight forward
+		if (Physics.SphereCast (t.position, BulletRaycastRadius, t.forward, out BulletHit, distance, Main.BulletsAndProjectilesRaycastLayers))//shoot the ray straight forward
 		{
 			LayerMask hitLayer=BulletHit.transform.gameObject.layer;
 			if (hitLayer==Layers.CreatureLayerMask)//if creature

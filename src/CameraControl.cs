@@ -12,7 +12,7 @@ public class CameraControl : MonoBehaviour
 	public static void SetupCamera()
 	{
 		// Main camera skips interface and weapon layers, which the weapon camera draws.
-		Camera.main.cullingMask=~(1 << (int)Layers.InterfaceLayerMask | 1 << (int)Layers.WeaponLayerMask);
+		Camera.main.cullingMask=~(1 << Layers.InterfaceLayerMask | 1 << Layers.WeaponLayerMask);
 		Camera.main.backgroundColor=new Color(175/255f, 215/255f, 1, 0);
 		Camera.main.clearFlags=CameraClearFlags.SolidColor;
 		int fieldOfViewVal=40;

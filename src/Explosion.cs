@@ -37,7 +37,7 @@ public class Explosion : MonoBehaviour {
 		float damageMultiplier = explosionForce*explosionRadius;
 		Vector3 myPos = t.position;
 		// Weapon and bullet layers are excluded, so projectiles and held weapons take no damage.
-		Collider[] colliders = Physics.OverlapSphere(myPos, explosionRadius, ~(1 << (int)Layers.WeaponLayerMask | 1 << (int)Layers.BulletLayerMask));
+		Collider[] colliders = Physics.OverlapSphere(myPos, explosionRadius, ~(1 << Layers.WeaponLayerMask | 1 << Layers.BulletLayerMask));
 		// Tracks the collider nearest the blast so that the fire is placed on it.
 		float nearestDistance = float.PositiveInfinity;
 		int nearestColliderNumber = 0;

@@ -34,7 +34,7 @@ public class Sky : MonoBehaviour
 		SunLight.color = new Color32(245, 242, 234, 255);
 		SunLight.shadows = LightShadows.None;
 		// Every layer except the interface layer is lit, so overlay planes keep their own colours.
-		SunLight.cullingMask = ~(1 << (int)Layers.InterfaceLayerMask);
+		SunLight.cullingMask = ~(1 << Layers.InterfaceLayerMask);
 
 		// Needs a scene object named "Sky" with a renderer; reading .material gives this object
 		// its own material instance.
