@@ -15,7 +15,7 @@ public class Explosion : MonoBehaviour {
 
 	private Transform t;
 
-	private string s = "Fire";
+	private string fireName = "Fire";
 	
 	/// <summary>
 	/// Each explosion gets its own source, so overlapping blasts don't cut each other off.
@@ -58,7 +58,7 @@ public class Explosion : MonoBehaviour {
 		}
 
 		// Only one fire per explosion object, found by its child name.
-		if(colliders.Length > 0 && !t.FindChild(s)) {
+		if(colliders.Length > 0 && !t.FindChild(fireName)) {
 			Vector3 startPos = t.position;
 			Ray r = new Ray();
 			r.origin = startPos;
@@ -66,13 +66,13 @@ public class Explosion : MonoBehaviour {
 
 			RaycastHit hit = new RaycastHit();
 			if(colliders[nearestColliderNumber].Raycast(r, out hit, explosionRadius*2f)) {
-				Transform firePrefab = (Instantiate(UsesVerySmallFire ? Main.VerySmallFirePrefab : Main.SmallFirePrefab) as GameObject).transform;
-				firePrefab.name = s;
-				firePrefab.position = hit.point; 
-				firePrefab.parent = t;
+				Transform fire = (Instantiate(UsesVerySmallFire ? Main.VerySmallFirePrefab : Main.SmallFirePrefab) as GameObject).transform;
+				fire.name = fireName;
+				fire.position = hit.point; 
+				fire.parent = t;
 				// Points the fire away from the world centre, which is the origin that gravity
 				// pulls toward.
-				firePrefab.up = hit.point.normalized;
+				fire.up = hit.point.normalized;
 			}
 		}
 
